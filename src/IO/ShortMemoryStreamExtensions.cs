@@ -55,6 +55,55 @@ public static class ShortMemoryStreamExtensions
     }
     #endregion
 
+    #region 字符串类型拓展
+    /// <summary>
+    /// 将字符串编码后写入到数据流,每个字存放两个字节,前一个字节在高位.
+    /// </summary>
+    /// <param name="stream">数据流.</param>
+    /// <param name="value">字符串.</param>
+    /// <param name="count">写入的字的个数,字符串不足时在末尾填充padding,超出时截断.</param>
+    /// <param name="encoding">编码方式.</param>
+    /// <param name="padding">填充字符.</param>
+    /// <remarks>
+    /// 在上位机发送给下位机的时候调用.
+    /// </remarks>
+    public static void WriteString(this ShortMemoryStream stream, string value, int count, Encoding encoding, char padding)
+    {
+        var bytes = new byte[count * 2];
+        var encoded = encoding.GetBytes(value.PadRight(count * 2, padding));
+        Array.Copy(encoded, bytes, Math.Min(encoded.Length, bytes.Length));
+        for (var i = 0; i < count; i++)
+        {
+            stream.Write((short)(bytes[2 * i] << 8 | bytes[2 * i + 1]));
+        }
+    }
+    /// <summary>
+    /// 从数据流中读取指定个数的字,每个字拆成两个字节,前一个字节在高位,并解码为字符串.
+    /// </summary>
+    /// <param name="stream">数据流.</param>
+    /// <param name="count">读取的字的个数.</param>
+    /// <param name="encoding">编码方式.</param>
+    /// <param name="trim">是否去掉末尾的padding.</param>
+    /// <param name="padding">填充字符.</param>
+    /// <returns>字符串.</returns>
+    /// <exception cref="Exception">数据流结尾.</exception>
+    /// <remarks>
+    /// 在上位机收到下位机的数据的时候调用.
+    /// </remarks>
+    public static string ReadString(this ShortMemoryStream stream, int count, Encoding encoding, bool trim, char padding)
+    {
+        var bytes = new byte[count * 2];
+        for (var i = 0; i < count; i++)
+        {
+            if (!stream.TryRead(out var value)) throw new Exception("已经到底数据流末端.");
+            bytes[2 * i] = (byte)(value >> 8);
+            bytes[2 * i + 1] = (byte)value;
+        }
+        var str = encoding.GetString(bytes);
+        return trim ? str.TrimEnd(padding) : str;
+    }
+    #endregion
+
     #region 时间类型拓展
     /// <summary>
     /// 将指定的值格式化为BCD格式化数据并写入到数据流.
