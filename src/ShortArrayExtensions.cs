@@ -14,13 +14,11 @@ public static class ShortArrayExtensions
     /// </param>
     /// <param name="headOfYear">年份百位,是19还是20.</param>
     /// <returns>识别出来的DateTime,前提是数据满足判定条件,否则返回<c>null</c></returns>
-    public static DateTime? ToDateTimeByBCD(this short[] array, string format = "yyyyMMddHHmmss", int headOfYear = 20)
+    public static DateTime? ToDateTimeByBCD(this short[] array, string format = "yyMM-ddHH-mmss", int headOfYear = 20)
     {
         // The stream wraps the array, so reading starts at its first word and needs at least three
         // words.
         var stream = new ShortMemoryStream(array);
-        // This passes through the four-digit default, which fails the fourteen-character format
-        // check, so callers must pass a three-part format such as yyMM-ddHH-mmss.
         return stream.ReadDateTimeByBCD(format, headOfYear);
     }
     /// <summary>

@@ -199,16 +199,14 @@ public static class ShortMemoryStreamExtensions
             // words.
             throw new Exception("format长度必须为偶数");
         }
-        // This uses the current culture, whereas reading parses with the invariant culture, so
-        // culture-specific output may not read back.
-        var value = dateTime.ToString(format);
+        var value = dateTime.ToString(format, CultureInfo.InvariantCulture);
         stream.WriteString(value, format.Length / 2, encoding, ' ');
     }
     /// <summary>
     /// 将指定的值格式化为字符串格式化数据并写入到数据流.
     /// </summary>
     /// <param name="stream">数据流.</param>
-    /// <param name="dateTime">日期和时间值,为<c>null</c>时写入7个0.</param>
+    /// <param name="dateTime">日期和时间值,为<c>null</c>时写入format.Length / 2个0.</param>
     /// <param name="encoding">编码方式.</param>
     /// <param name="format">格式化字符串,格式化字符串的长度<b>必须</b>是偶数,不足的时候会自动填充空格.</param>
     /// <remarks>
@@ -222,9 +220,9 @@ public static class ShortMemoryStreamExtensions
         }
         else
         {
-            // Seven zero words match only the default fourteen-character format; other format
-            // lengths make null and non-null values differ in size.
-            stream.Write(new short[7], 0, 7);
+            // A null time occupies the same format.Length / 2 words as a real one, all zero, which
+            // the text reader maps back to null.
+            stream.Write(new short[format.Length / 2], 0, format.Length / 2);
         }
 
     }

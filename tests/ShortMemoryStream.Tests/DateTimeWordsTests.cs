@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using Xunit;
 
@@ -26,6 +27,12 @@ public class DateTimeWordsTests
     {
         Assert.Equal(new DateTime(1998, 12, 31, 23, 59, 0), new short[] { 0x3112, 0x2398, 0x0059 }.ToDateTimeByBCD("ddMM-HHyy-ssmm", 19));
         Assert.Null(new short[3].ToDateTimeByBCD("yyMM-ddHH-mmss"));
+    }
+
+    [Fact]
+    public void ToDateTimeByBCD_by_default_reads_what_ToShortsAsBCD_writes()
+    {
+        Assert.Equal(Time, Time.ToShortsAsBCD().ToDateTimeByBCD());
     }
 
     [Fact]
@@ -92,6 +99,32 @@ public class DateTimeWordsTests
         Assert.Throws<Exception>(() => stream.ReadDateTimeByString(Encoding.ASCII, "yyMMd"));
         Assert.Equal("encoding", Assert.Throws<ArgumentNullException>(() => stream.WriteDateTimeAsString(Time, null!)).ParamName);
         Assert.Equal("encoding", Assert.Throws<ArgumentNullException>(() => stream.ReadDateTimeByString(null!)).ParamName);
+    }
+
+    [Fact]
+    public void Text_times_are_written_in_the_invariant_culture_whatever_the_current_one()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            Assert.Equal(Time, Time.ToShortsAsString(Encoding.ASCII).ToDateTimeByString());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void A_null_text_time_takes_as_many_words_as_its_format()
+    {
+        var stream = new ShortMemoryStream();
+        stream.WriteDateTimeAsString((DateTime?)null, Encoding.ASCII, "yyMMdd");
+        stream.WriteBCD(725);
+        var read = new ShortMemoryStream(stream.ToArray());
+        Assert.Null(read.ReadDateTimeByString(Encoding.ASCII, "yyMMdd"));
+        Assert.Equal(725, read.ReadBCD());
     }
 
     [Fact]
