@@ -242,10 +242,9 @@ public static class ShortMemoryStreamExtensions
     /// </remarks>
     public static DateTime? ReadDateTimeByBCD(this ShortMemoryStream stream, string format = "yyMM-ddhh-mmss", int headOfYear = 20)
     {
-        var ins = stream;
         // The length check comes before format validation, so a short stream fails first even if
         // the format is also invalid.
-        if (ins.Length - ins.Position < 3)
+        if (stream.Length - stream.Position < 3)
         {
             throw new Exception("当前数据流剩余长度不足以读取一个BCD序列化的时间值.");
         }
@@ -290,7 +289,7 @@ public static class ShortMemoryStreamExtensions
         }
         items.ForEach(item =>
         {
-            var fromBcd = ins.ReadBCD();
+            var fromBcd = stream.ReadBCD();
             // The decoded value splits into two two-digit fields: 2509 gives 25 and 09.
             var h = fromBcd / 100;
             var l = fromBcd % 100;
