@@ -28,9 +28,9 @@ public static class ShortMemoryStreamExtensions
         var str = value.ToString();
         // Reading the decimal digits as hex packs each digit into a nibble: 1234 becomes 0x1234,
         // i.e. 4660.
-        var hstr = short.Parse(str, System.Globalization.NumberStyles.HexNumber);
+        var bcd = short.Parse(str, NumberStyles.HexNumber);
 
-        stream.Write(hstr);
+        stream.Write(bcd);
 
     }
     /// <summary>
